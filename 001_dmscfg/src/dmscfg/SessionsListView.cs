@@ -1,0 +1,254 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.ManagementConsole;
+using dmssrvLib;
+using System.Timers;
+
+namespace dmscfg
+{
+	/// <summary>
+	/// Lists the sessions of the connection behind this view's ConnectionNode. Every subscription
+	/// and timer start made in OnShow is undone in OnHide.
+	/// </summary>
+	public sealed class SessionsListView : MmcListView
+	{
+		public SessionsListView()
+		{
+		}
+
+		/// <summary>
+		/// The timer is stopped first so no further tick work is queued after the view is hidden.
+		/// </summary>
+		protected override void OnHide()
+		{
+			this.timer.Stop();
+			Connection connection = (this.ScopeNode as ConnectionNode).Connection;
+			connection.OnSessionAdded -= this.OnSessionAdded;
+			connection.OnSessionRemoved -= this.OnSessionRemoved;
+			base.OnHide();
+		}
+
+		protected override void OnShow()
+		{
+			// The list is rebuilt before subscribing, so a later added or removed event applies to
+			// a list that is already filled.
+			this.Refresh();
+			Connection connection = (this.ScopeNode as ConnectionNode).Connection;
+			connection.OnSessionAdded += this.OnSessionAdded;
+			connection.OnSessionRemoved += this.OnSessionRemoved;
+			this.timer.Start();
+		}
+
+		private void Refresh()
+		{
+			ResultNodeCollection resultNodes = base.ResultNodes;
+			resultNodes.Clear();
+			Connection connection = (this.ScopeNode as ConnectionNode).Connection;
+			// Every result node's Tag holds its ISession, which the rest of this class relies on.
+			foreach (ISession current in connection.Sessions) {
+				AddSession(current);
+			}
+		}
+
+		private void AddSession(ISession session)
+		{
+			ResultNode resultNode = new ResultNode
+			{
+				Tag = session,
+				DisplayName = GetDevicesName(session.Devices),
+				ImageIndex = GetImageIndex(session)
+			};
+			Refresh(resultNode);
+			base.ResultNodes.Add(resultNode);
+		}
+
+		/// <summary>
+		/// These numbers match Icons.Session_USB, Session_Serial and Session_Network. A null or
+		/// unrecognised source falls back to 0, the Root icon.
+		/// </summary>
+		private int GetImageIndex(ISession session)
+		{
+			string dataSource = session.DataSource;
+			if (dataSource != null) {
+				if (dataSource == "USB") {
+					return 6;
+				}
+				if (dataSource == "Serial") {
+					return 5;
+				}
+				if (dataSource == "Network") {
+					return 7;
+				}
+			}
+			return 0;
+		}
+
+		/// <summary>
+		/// Matches on Id rather than on the object, and removes only the first node with that Id.
+		/// Nothing happens when no node matches.
+		/// </summary>
+		private void RemoveSession(ISession session)
+		{
+			System.UInt64 id = session.Id;
+			int num = 0;
+			while (num < base.ResultNodes.Count) {
+				if ((base.ResultNodes[num].Tag as ISession).Id == id) {
+					base.ResultNodes.RemoveAt(num);
+					return;
+				}
+				num++;
+			}
+		}
+
+		private string GetStatusName(SessionStatus sessionStatus)
+		{
+			switch (sessionStatus) {
+			case SessionStatus.Disconnected:
+				return "Disconnected";
+			case SessionStatus.Running:
+				return "Running";
+			case SessionStatus.PausedOnClient:
+				return "Paused on client";
+			case SessionStatus.PausedOnServer:
+				return "Paused on server";
+			case SessionStatus.Paused:
+				return "Paused";
+			}
+			return "Unknown";
+		}
+
+		/// <summary>
+		/// An empty collection gives an empty string. Two devices "A" and "B" give "A, B".
+		/// </summary>
+		private string GetDevicesName(IDeviceCollection coll)
+		{
+			string text = string.Empty;
+			foreach (IDevice current in coll) {
+				// The separator depends on the text built so far, so leading devices with empty
+				// names add no comma.
+				if (!string.IsNullOrEmpty(text)) {
+					text += ", ";
+				}
+				text += current.Name;
+			}
+			return text;
+		}
+
+		protected override void OnSelectionChanged(SyncStatus status)
+		{
+			if (base.SelectedNodes.Count == 0) {
+				base.SelectionData.Clear();
+				return;
+			}
+			base.SelectionData.Update(base.SelectedNodes, base.SelectedNodes.Count > 1, null, null);
+			base.SelectionData.ActionsPaneItems.Clear();
+			// The ImageIndex values match Icons.SessionDrop, SessionPause and SessionResume. The
+			// tag strings must match those checked in OnSelectionAction.
+			base.SelectionData.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action("Drop", "Drop Session(s)", -1, "DropSessions")
+			{
+				ImageIndex = 11
+			});
+			base.SelectionData.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action("Pause", "Pause Session(s)", -1, "PauseSessions")
+			{
+				ImageIndex = 12
+			});
+			base.SelectionData.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action("Resume", "Resume Session(s)", -1, "ResumeSessions")
+			{
+				ImageIndex = 13
+			});
+		}
+
+		protected override void OnSelectionAction(Microsoft.ManagementConsole.Action action, AsyncStatus status)
+		{
+			Action<ISession> action2;
+			string text;
+			// A null or unrecognised tag does nothing.
+			if ((text = (string)action.Tag) == null) {
+				return;
+			} else if (text == "DropSessions") {
+				action2 = delegate (ISession s) {
+					s.Drop();
+				};
+			} else if (text == "PauseSessions") {
+				action2 = delegate (ISession s) {
+					s.Pause();
+				};
+			} else if (text != "ResumeSessions") {
+				return;
+			} else {
+				action2 = delegate (ISession s) {
+					s.Resume();
+				};
+			}
+			foreach (ResultNode node in base.SelectedNodes) {
+				ISession session = node.Tag as ISession;
+				action2(session);
+				// Each node is redrawn right after its own action, so the shown status follows the
+				// call.
+				this.Refresh(node);
+			}
+		}
+
+		private void Refresh(ResultNode node)
+		{
+			ISession session = node.Tag as ISession;
+			node.SubItemDisplayNames.Clear();
+			// Column order is status, bytes, start time, data source, age. "n0" turns 1234567 into
+			// "1,234,567" with the current culture's separator.
+			node.SubItemDisplayNames.AddRange(new string[]
+			{
+				this.GetStatusName(session.Status),
+				session.BytesTransferred.ToString("n0"),
+				session.CreationTime.ToString("F"),
+				session.DataSource,
+				(System.DateTime.Now - session.CreationTime).ToString()
+			});
+		}
+
+		protected override void OnRefresh(AsyncStatus status)
+		{
+			// Only selected nodes are refreshed here. The timer refreshes all of them.
+			foreach (ResultNode node in base.SelectedNodes) {
+				this.Refresh(node);
+			}
+		}
+
+		private void HandleSessionAdded(ISession session)
+		{
+			// BeginInvoke queues the change on the snap-in thread, so ResultNodes is only changed
+			// there.
+			base.SnapIn.BeginInvoke(new Action<ISession>(delegate (ISession s) {
+				this.AddSession(s);
+			}), new object[] {
+				session
+			});
+		}
+
+		private void HandleSessionRemoved(ISession session)
+		{
+			base.SnapIn.BeginInvoke(new Action<ISession>(delegate (ISession s) {
+				this.RemoveSession(s);
+			}), new object[] {
+				session
+			});
+		}
+
+		private void OnTimerTick(object sender, ElapsedEventArgs e)
+		{
+			// Timers.Timer raises Elapsed on a pool thread, so the refresh is queued on the
+			// snap-in thread. The int argument is unused.
+			base.SnapIn.BeginInvoke(new Action<int>(delegate (int stub) {
+				foreach (ResultNode node in this.ResultNodes) {
+					this.Refresh(node);
+				}
+			}), new object[] {
+				0
+			});
+		}
+
+		private _IConnectionEvents_OnSessionAddedEventHandler OnSessionAdded;
+		private _IConnectionEvents_OnSessionRemovedEventHandler OnSessionRemoved;
+		private System.Timers.Timer timer;
+	}
+}
