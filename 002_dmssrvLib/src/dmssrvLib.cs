@@ -208,6 +208,92 @@ namespace dmssrvLib
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(520)]
         public virtual extern void /* #2 */ DropAllSessions();
+
+        /// <summary>
+        /// Property: Id
+        /// Interface: IConnection
+        /// </summary>
+        [DispId(20)]
+        public virtual extern ulong /* #3 */ Id { [MethodImpl(MethodImplOptions.InternalCall)][DispId(20)] get; }
+
+        /// <summary>
+        /// Property: UserName
+        /// Interface: IConnection
+        /// </summary>
+        [DispId(30)]
+        public virtual extern string /* #4 */ UserName { [MethodImpl(MethodImplOptions.InternalCall)][DispId(30)][return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        /// <summary>
+        /// Property: Source
+        /// Interface: IConnection
+        /// </summary>
+        [DispId(40)]
+        public virtual extern string /* #5 */ Source { [MethodImpl(MethodImplOptions.InternalCall)][DispId(40)][return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        /// <summary>
+        /// Property: Status
+        /// Interface: IConnection
+        /// </summary>
+        [DispId(50)]
+        public virtual extern dmssrvLib.ConnectionStatus /* #6 */ Status { [MethodImpl(MethodImplOptions.InternalCall)][DispId(50)] get; }
+
+        /// <summary>
+        /// Property: SessionId
+        /// Interface: IConnection
+        /// </summary>
+        [DispId(60)]
+        public virtual extern int /* #7 */ SessionId { [MethodImpl(MethodImplOptions.InternalCall)][DispId(60)] get; }
+
+        /// <summary>
+        /// Property: ProcessId
+        /// Interface: IConnection
+        /// </summary>
+        [DispId(70)]
+        public virtual extern int /* #8 */ ProcessId { [MethodImpl(MethodImplOptions.InternalCall)][DispId(70)] get; }
+
+        /// <summary>
+        /// Property: Client64
+        /// Interface: IConnection
+        /// </summary>
+        [DispId(80)]
+        public virtual extern bool /* #9 */ Client64 { [MethodImpl(MethodImplOptions.InternalCall)][DispId(80)] get; }
+
+        /// <summary>
+        /// Property: Sessions
+        /// Interface: IConnection
+        /// </summary>
+        [DispId(200)]
+        public virtual extern dmssrvLib.ISessionCollection /* #10 */ Sessions { [MethodImpl(MethodImplOptions.InternalCall)][DispId(200)][return: MarshalAs(UnmanagedType.Interface)] get; }
+
+        /// <summary>
+        /// Event: OnSessionAdded
+        /// Interface: _IConnectionEvents_Event
+        /// </summary>
+        public virtual extern event _IConnectionEvents_OnSessionAddedEventHandler OnSessionAdded;
+
+        /// <summary>
+        /// Event: OnSessionRemoved
+        /// Interface: _IConnectionEvents_Event
+        /// </summary>
+        public virtual extern event _IConnectionEvents_OnSessionRemovedEventHandler OnSessionRemoved;
+    }
+}
+
+/* Connection */
+namespace dmssrvLib
+{
+    using System;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// CoClass interface: Connection
+    /// Implemented by: ConnectionClass
+    /// GUID: {ECDC14E8-74BD-4AEB-9804-DAD698500A0B}
+    /// </summary>
+    [Guid("ECDC14E8-74BD-4AEB-9804-DAD698500A0B"), CoClass(typeof(ConnectionClass))]
+    [ComImport()]
+    public interface Connection : IConnection, _IConnectionEvents_Event
+    {
     }
 }
 
@@ -249,6 +335,54 @@ namespace dmssrvLib
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(520)]
         void /* #2 */ DropAllSessions();
+
+        /// <summary>
+        /// Property: Id
+        /// </summary>
+        [DispId(20)]
+        ulong /* #3 */ Id { [MethodImpl(MethodImplOptions.InternalCall)][DispId(20)] get; }
+
+        /// <summary>
+        /// Property: UserName
+        /// </summary>
+        [DispId(30)]
+        string /* #4 */ UserName { [MethodImpl(MethodImplOptions.InternalCall)][DispId(30)][return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        /// <summary>
+        /// Property: Source
+        /// </summary>
+        [DispId(40)]
+        string /* #5 */ Source { [MethodImpl(MethodImplOptions.InternalCall)][DispId(40)][return: MarshalAs(UnmanagedType.BStr)] get; }
+
+        /// <summary>
+        /// Property: Status
+        /// </summary>
+        [DispId(50)]
+        dmssrvLib.ConnectionStatus /* #6 */ Status { [MethodImpl(MethodImplOptions.InternalCall)][DispId(50)] get; }
+
+        /// <summary>
+        /// Property: SessionId
+        /// </summary>
+        [DispId(60)]
+        int /* #7 */ SessionId { [MethodImpl(MethodImplOptions.InternalCall)][DispId(60)] get; }
+
+        /// <summary>
+        /// Property: ProcessId
+        /// </summary>
+        [DispId(70)]
+        int /* #8 */ ProcessId { [MethodImpl(MethodImplOptions.InternalCall)][DispId(70)] get; }
+
+        /// <summary>
+        /// Property: Client64
+        /// </summary>
+        [DispId(80)]
+        bool /* #9 */ Client64 { [MethodImpl(MethodImplOptions.InternalCall)][DispId(80)] get; }
+
+        /// <summary>
+        /// Property: Sessions
+        /// </summary>
+        [DispId(200)]
+        dmssrvLib.ISessionCollection /* #10 */ Sessions { [MethodImpl(MethodImplOptions.InternalCall)][DispId(200)][return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 }
 
@@ -430,6 +564,24 @@ namespace dmssrvLib
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(100)]
         void /* #1 */ InstallLicense([MarshalAs(UnmanagedType.BStr)] [In()] string LicenseFile);
+
+        /// <summary>
+        /// Property: ListenConnections
+        /// </summary>
+        [DispId(200)]
+        bool /* #2 */ ListenConnections { [MethodImpl(MethodImplOptions.InternalCall)][DispId(200)] get; [MethodImpl(MethodImplOptions.InternalCall)][DispId(200)] set; }
+
+        /// <summary>
+        /// Property: AutoDiscover
+        /// </summary>
+        [DispId(210)]
+        bool /* #3 */ AutoDiscover { [MethodImpl(MethodImplOptions.InternalCall)][DispId(210)] get; [MethodImpl(MethodImplOptions.InternalCall)][DispId(210)] set; }
+
+        /// <summary>
+        /// Property: Connections
+        /// </summary>
+        [DispId(300)]
+        dmssrvLib.IConnectionCollection /* #4 */ Connections { [MethodImpl(MethodImplOptions.InternalCall)][DispId(300)][return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 }
 
@@ -473,6 +625,31 @@ namespace dmssrvLib
     }
 }
 
+/* _IMonitoringAdminEvents_Event */
+namespace dmssrvLib
+{
+    using System;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// Event interface: _IMonitoringAdminEvents_Event
+    /// Source interface: _IMonitoringAdminEvents
+    /// </summary>
+    [ComEventInterface(typeof(_IMonitoringAdminEvents), typeof(_IMonitoringAdminEvents_EventProvider)), ComVisible(false), TypeLibType(((short)(16)))]
+    public interface _IMonitoringAdminEvents_Event
+    {
+        /// <summary>
+        /// Event: OnConnectionAdded
+        /// </summary>
+        event _IMonitoringAdminEvents_OnConnectionAddedEventHandler OnConnectionAdded;
+
+        /// <summary>
+        /// Event: OnConnectionRemoved
+        /// </summary>
+        event _IMonitoringAdminEvents_OnConnectionRemovedEventHandler OnConnectionRemoved;
+    }
+}
+
 /* _IMonitoringAdminEvents_OnConnectionAddedEventHandler */
 namespace dmssrvLib
 {
@@ -503,6 +680,24 @@ namespace dmssrvLib
     /// </summary>
     [ComVisible(false)]
     public delegate void _IMonitoringAdminEvents_OnConnectionRemovedEventHandler([MarshalAs(UnmanagedType.Interface)] [In()] dmssrvLib.Connection pConnection);
+}
+
+/* MonitoringSite */
+namespace dmssrvLib
+{
+    using System;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// CoClass interface: MonitoringSite
+    /// Implemented by: MonitoringSiteClass
+    /// GUID: {2702F06A-90FE-42FE-A36C-C4B0169A994F}
+    /// </summary>
+    [Guid("2702F06A-90FE-42FE-A36C-C4B0169A994F"), CoClass(typeof(MonitoringSiteClass))]
+    [ComImport()]
+    public interface MonitoringSite : IMonitoringAdmin, _IMonitoringAdminEvents_Event
+    {
+    }
 }
 
 /* MonitoringSiteClass Provides access to MonitoringSite as "MonitoringSiteClass" */
@@ -539,6 +734,39 @@ namespace dmssrvLib
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(100)]
         public virtual extern void /* #1 */ InstallLicense([MarshalAs(UnmanagedType.BStr)] [In()] string LicenseFile);
+
+        /// <summary>
+        /// Property: ListenConnections
+        /// Interface: IMonitoringAdmin
+        /// </summary>
+        [DispId(200)]
+        public virtual extern bool /* #2 */ ListenConnections { [MethodImpl(MethodImplOptions.InternalCall)][DispId(200)] get; [MethodImpl(MethodImplOptions.InternalCall)][DispId(200)] set; }
+
+        /// <summary>
+        /// Property: AutoDiscover
+        /// Interface: IMonitoringAdmin
+        /// </summary>
+        [DispId(210)]
+        public virtual extern bool /* #3 */ AutoDiscover { [MethodImpl(MethodImplOptions.InternalCall)][DispId(210)] get; [MethodImpl(MethodImplOptions.InternalCall)][DispId(210)] set; }
+
+        /// <summary>
+        /// Property: Connections
+        /// Interface: IMonitoringAdmin
+        /// </summary>
+        [DispId(300)]
+        public virtual extern dmssrvLib.IConnectionCollection /* #4 */ Connections { [MethodImpl(MethodImplOptions.InternalCall)][DispId(300)][return: MarshalAs(UnmanagedType.Interface)] get; }
+
+        /// <summary>
+        /// Event: OnConnectionAdded
+        /// Interface: _IMonitoringAdminEvents_Event
+        /// </summary>
+        public virtual extern event _IMonitoringAdminEvents_OnConnectionAddedEventHandler OnConnectionAdded;
+
+        /// <summary>
+        /// Event: OnConnectionRemoved
+        /// Interface: _IMonitoringAdminEvents_Event
+        /// </summary>
+        public virtual extern event _IMonitoringAdminEvents_OnConnectionRemovedEventHandler OnConnectionRemoved;
     }
 }
 
@@ -742,6 +970,31 @@ namespace dmssrvLib
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(120)]
         void /* #1 */ OnSessionRemoved([MarshalAs(UnmanagedType.Interface)] [In()] dmssrvLib.ISession pSession);
+    }
+}
+
+/* _IConnectionEvents_Event */
+namespace dmssrvLib
+{
+    using System;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// Event interface: _IConnectionEvents_Event
+    /// Source interface: _IConnectionEvents
+    /// </summary>
+    [ComEventInterface(typeof(_IConnectionEvents), typeof(_IConnectionEvents_EventProvider)), ComVisible(false), TypeLibType(((short)(16)))]
+    public interface _IConnectionEvents_Event
+    {
+        /// <summary>
+        /// Event: OnSessionAdded
+        /// </summary>
+        event _IConnectionEvents_OnSessionAddedEventHandler OnSessionAdded;
+
+        /// <summary>
+        /// Event: OnSessionRemoved
+        /// </summary>
+        event _IConnectionEvents_OnSessionRemovedEventHandler OnSessionRemoved;
     }
 }
 
