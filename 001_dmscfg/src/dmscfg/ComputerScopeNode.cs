@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.ManagementConsole;
 using dmssrvLib;
+using Action = Microsoft.ManagementConsole.Action;
 
 namespace dmscfg
 {
@@ -19,6 +20,31 @@ namespace dmscfg
         {
             get;
             private set;
+        }
+
+        public ComputerScopeNode(string serverName)
+        {
+            ServerName = DisplayName = serverName;
+            ImageIndex = SelectedImageIndex = (int)Icons.Computer;
+            // COM activation of the server's MonitoringSite on the named computer.
+            Tag = Microsoft.VisualBasic.Interaction.CreateObject("dmssrv.MonitoringSite", serverName);
+            EnabledStandardVerbs = StandardVerbs.Refresh | StandardVerbs.Properties;
+
+            ViewDescriptions.Add(new MmcListViewDescription { DisplayName = "Connections", ViewType = typeof(ConnectionsListView) });
+            sessions_view = new MmcListViewDescription { DisplayName = "Sessions", ViewType = typeof(SessionsListView) };
+
+            Action disconnectAction =
+                    new Action("Disconnect", "Stop administering this server") { ImageIndex = (int)Icons.DisconnectServer };
+            disconnectAction.Triggered += DisconnectServer;
+            ActionsPaneItems.Add(disconnectAction);
+
+            OnConnectionAdded = ConnectionAdded;
+            OnConnectionRemoved = ConnectionRemoved;
+            Server.OnConnectionAdded += OnConnectionAdded;
+            Server.OnConnectionRemoved += OnConnectionRemoved;
+
+            Refresh();
+            AddConnections();
         }
 
         protected override void OnRefresh(AsyncStatus status)
@@ -56,8 +82,9 @@ namespace dmscfg
             Server.OnConnectionAdded -= OnConnectionAdded;
             Server.OnConnectionRemoved -= OnConnectionRemoved;
 
-            Parent.Children.Remove(this);
+            // Marked while the node is still in the tree: leaving it clears SnapIn.
             SnapIn.IsModified =true;
+            Parent.Children.Remove(this);
         }
 
         void RefreshServer()
@@ -70,7 +97,7 @@ namespace dmscfg
 
         void AddConnections()
         {
-            foreach (var conn in Server.Connections)
+            foreach (Connection conn in Server.Connections)
             {
                 AddConnection(conn);
             }

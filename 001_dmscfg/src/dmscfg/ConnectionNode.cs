@@ -18,9 +18,9 @@ namespace dmscfg
         {
             switch (connectionStatus)
             {
-                case ConnectionStatus.Disconnected:
+                case ConnectionStatus.ClientDisconnected:
                     return "Disconnected";
-                case ConnectionStatus.Connected:
+                case ConnectionStatus.ClientConnected:
                     return "Connected";
                 default:
                     return "Unknown";

@@ -15,6 +15,25 @@ namespace dmscfg
 	{
 		public SessionsListView()
 		{
+			this.OnSessionAdded = this.HandleSessionAdded;
+			this.OnSessionRemoved = this.HandleSessionRemoved;
+			this.timer = new System.Timers.Timer(1000);
+			this.timer.Elapsed += this.OnTimerTick;
+		}
+
+		protected override void OnInitialize(AsyncStatus status)
+		{
+			base.OnInitialize(status);
+			// Column 0 shows the session's devices. The order of the others must match Refresh(ResultNode).
+			base.Columns[0].Title = "Devices";
+			base.Columns.AddRange(new MmcListViewColumn[] {
+				new MmcListViewColumn("Status", 110),
+				new MmcListViewColumn("Bytes", 90),
+				new MmcListViewColumn("Start Time", 200),
+				new MmcListViewColumn("Source", 70),
+				new MmcListViewColumn("Age", 110)
+			});
+			base.Mode = MmcListViewMode.Report;
 		}
 
 		/// <summary>
@@ -104,15 +123,15 @@ namespace dmscfg
 		private string GetStatusName(SessionStatus sessionStatus)
 		{
 			switch (sessionStatus) {
-			case SessionStatus.Disconnected:
+			case SessionStatus.SessionDisconnected:
 				return "Disconnected";
-			case SessionStatus.Running:
+			case SessionStatus.SessionRunning:
 				return "Running";
-			case SessionStatus.PausedOnClient:
+			case SessionStatus.SessionPausedByClient:
 				return "Paused on client";
-			case SessionStatus.PausedOnServer:
+			case SessionStatus.SessionPausedByServer:
 				return "Paused on server";
-			case SessionStatus.Paused:
+			case SessionStatus.SessionPausedByClient | SessionStatus.SessionPausedByServer:
 				return "Paused";
 			}
 			return "Unknown";

@@ -120,6 +120,17 @@ internal class DSOP_FILTER_FLAGS_FLAGS
 
 }
 
+/// <summary>
+/// Bit flags of the downlevel filter, combined with OR. The high bit marks them as downlevel.
+/// </summary>
+internal class DSOP_DOWNLEVEL_FILTER_FLAGS
+{
+    public const UInt32 DSOP_DOWNLEVEL_FILTER_USERS =			0x80000001;
+    public const UInt32 DSOP_DOWNLEVEL_FILTER_LOCAL_GROUPS =		0x80000002;
+    public const UInt32 DSOP_DOWNLEVEL_FILTER_GLOBAL_GROUPS =		0x80000004;
+    public const UInt32 DSOP_DOWNLEVEL_FILTER_COMPUTERS =		0x80000008;
+}
+
 internal class HRESULT
 {
     public const Int32 S_OK =	0x00000000;
