@@ -82,18 +82,23 @@ namespace dmssrv
             return (ulong)Interlocked.Increment(ref lastId);
         }
 
+        /// <summary>Listed and announced at once, so that a list read after it holds what was announced.</summary>
         internal static void Add(Connection connection)
         {
             lock (connections)
+            {
                 connections.Add(connection);
-            connectionAdded?.Invoke(connection);
+                connectionAdded?.Invoke(connection);
+            }
         }
 
         internal static void Remove(Connection connection)
         {
             lock (connections)
+            {
                 connections.Remove(connection);
-            connectionRemoved?.Invoke(connection);
+                connectionRemoved?.Invoke(connection);
+            }
         }
 
         static void Listen(bool listen)
@@ -249,8 +254,8 @@ namespace dmssrv
                 Session opened = new Session(this, words[1], words[2].Split(','));
                 lock (sessions)
                     sessions.Add(opened);
-                Send("session " + opened.Id);
                 OnSessionAdded?.Invoke(opened);
+                Send("session " + opened.Id);
                 return;
             }
             Session session = words.Length > 1 ? Find(words[1]) : null;
