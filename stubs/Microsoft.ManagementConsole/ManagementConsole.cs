@@ -20,9 +20,9 @@ namespace Microsoft.ManagementConsole
     public delegate void ActionEventHandler(object sender, ActionEventArgs e);
 
     [Flags]
-    public enum StandardVerbs { None = 0, Refresh = 1, Properties = 2 }
+    public enum StandardVerbs { Refresh = 1, Properties = 2 }
 
-    public enum MmcListViewMode { Report, List, SmallIcon, LargeIcon }
+    public enum MmcListViewMode { Report }
 
     public class Action
     {
