@@ -50,8 +50,8 @@ namespace Microsoft.ManagementConsole
             Triggered?.Invoke(this, new ActionEventArgs());
         }
 
-        /// <summary>Host's part: the action whose name is the given one or, failing that, starts with it alone.</summary>
-        public static Action Find(IEnumerable<Action> actions, string name)
+        /// <summary>The action whose name is the given one or, failing that, starts with it alone.</summary>
+        internal static Action Find(IEnumerable<Action> actions, string name)
         {
             var list = actions.ToList();
             var found = list.Where(a => a.DisplayName == name).ToList();
@@ -119,13 +119,12 @@ namespace Microsoft.ManagementConsole
 
         public ScopeNode() : this(false) { }
 
+        /// <summary>The expand icon is MMC's to draw; this stand-in draws nothing.</summary>
         public ScopeNode(bool hideExpandIcon)
         {
-            HideExpandIcon = hideExpandIcon;
             Children = new ScopeNodeCollection(this);
         }
 
-        public bool HideExpandIcon { get; set; }
         public ScopeNodeCollection Children { get; }
         public List<Action> ActionsPaneItems { get; } = new List<Action>();
         public List<ViewDescription> ViewDescriptions { get; } = new List<ViewDescription>();
@@ -220,19 +219,13 @@ namespace Microsoft.ManagementConsole
 
     public class SelectionData
     {
-        public object SelectionObject { get; private set; }
-        public bool MultiSelection { get; private set; }
         public List<Action> ActionsPaneItems { get; } = new List<Action>();
 
-        public void Update(object selectionObject, bool multiSelection, object helpTopic, object sharedData)
-        {
-            SelectionObject = selectionObject;
-            MultiSelection = multiSelection;
-        }
+        /// <summary>What MMC shows of the selection besides its actions; this stand-in draws nothing.</summary>
+        public void Update(object selectionObject, bool multiSelection, object helpTopic, object sharedData) { }
 
         public void Clear()
         {
-            SelectionObject = null;
             ActionsPaneItems.Clear();
         }
     }
