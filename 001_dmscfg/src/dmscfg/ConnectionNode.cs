@@ -61,10 +61,12 @@ namespace dmscfg
             };
             sendMessageAction.Triggered += delegate(object s, ActionEventArgs e)
             {
-                var dlg = new MessageDlg();
-                // Sends only on OK. A cancelled dialog sends nothing.
-                if (DialogResult.OK == this.SnapIn.Console.ShowDialog(dlg))
-                    connection.SendCustomMessage(dlg.MessageText);
+                using (var dlg = new MessageDlg())
+                {
+                    // Sends only on OK. A cancelled dialog sends nothing.
+                    if (DialogResult.OK == this.SnapIn.Console.ShowDialog(dlg))
+                        connection.SendCustomMessage(dlg.MessageText);
+                }
 
             };
 
