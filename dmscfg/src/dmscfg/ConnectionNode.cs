@@ -32,7 +32,7 @@ namespace dmscfg
         {
             Tag = connection;
             DisplayName = connection.UserName;
-            ImageIndex = SelectedImageIndex = 4;
+            ImageIndex = SelectedImageIndex = (int)Icons.Connection;
             // Order follows the columns of ConnectionsListView after User: Source, Status,
             // SessionId, ProcessId, Type.
             SubItemDisplayNames.AddRange(new string[]{
@@ -44,12 +44,12 @@ namespace dmscfg
             });
 
             Action dropConnectionAction =
-                    new Action("Drop Connection", "Forcefully drop the selected connection") { ImageIndex = 8 };
+                    new Action("Drop Connection", "Forcefully drop the selected connection") { ImageIndex = (int)Icons.ConnectionDrop };
             Action sendMessageAction =
-                    new Action("Send Message…", "Send a text message to a user over this connection") { ImageIndex = 9 };
+                    new Action("Send Message…", "Send a text message to a user over this connection") { ImageIndex = (int)Icons.ConnectionSendMessage };
 
             Action dropAllSessionsAction =
-                    new Action("Drop All Sessions", "Forcefully drop all sessions inside this connection") { ImageIndex = 10 };
+                    new Action("Drop All Sessions", "Forcefully drop all sessions inside this connection") { ImageIndex = (int)Icons.ConnectionDropAll };
 
             dropConnectionAction.Triggered += delegate(object s, ActionEventArgs e)
             {

@@ -4,7 +4,7 @@ using Microsoft.ManagementConsole;
 namespace dmscfg
 {
     /// <summary>
-    /// Indices into the snap-in image list. SessionsListView uses 5–7 and 11–13 as literals.
+    /// Indices into the snap-in image list.
     /// </summary>
     internal enum Icons
     {

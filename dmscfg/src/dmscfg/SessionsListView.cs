@@ -83,24 +83,23 @@ namespace dmscfg
 		}
 
 		/// <summary>
-		/// These numbers match Icons.Session_USB, Session_Serial and Session_Network. A null or
-		/// unrecognised source falls back to 0, the Root icon.
+		/// A null or unrecognised source falls back to the Root icon.
 		/// </summary>
 		private int GetImageIndex(ISession session)
 		{
 			string dataSource = session.DataSource;
 			if (dataSource != null) {
 				if (dataSource == "USB") {
-					return 6;
+					return (int)Icons.Session_USB;
 				}
 				if (dataSource == "Serial") {
-					return 5;
+					return (int)Icons.Session_Serial;
 				}
 				if (dataSource == "Network") {
-					return 7;
+					return (int)Icons.Session_Network;
 				}
 			}
-			return 0;
+			return (int)Icons.Root;
 		}
 
 		/// <summary>
@@ -162,19 +161,18 @@ namespace dmscfg
 			}
 			base.SelectionData.Update(base.SelectedNodes, base.SelectedNodes.Count > 1, null, null);
 			base.SelectionData.ActionsPaneItems.Clear();
-			// The ImageIndex values match Icons.SessionDrop, SessionPause and SessionResume. The
-			// tag strings must match those checked in OnSelectionAction.
+			// The tag strings must match those checked in OnSelectionAction.
 			base.SelectionData.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action("Drop", "Drop Session(s)", -1, "DropSessions")
 			{
-				ImageIndex = 11
+				ImageIndex = (int)Icons.SessionDrop
 			});
 			base.SelectionData.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action("Pause", "Pause Session(s)", -1, "PauseSessions")
 			{
-				ImageIndex = 12
+				ImageIndex = (int)Icons.SessionPause
 			});
 			base.SelectionData.ActionsPaneItems.Add(new Microsoft.ManagementConsole.Action("Resume", "Resume Session(s)", -1, "ResumeSessions")
 			{
-				ImageIndex = 13
+				ImageIndex = (int)Icons.SessionResume
 			});
 		}
 
