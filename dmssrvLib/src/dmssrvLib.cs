@@ -32,7 +32,7 @@ namespace dmssrvLib
         /// Flags:         (4096) Dispatchable
         /// Implements:    _IMonitoringAdminEvents
         /// </summary>
-        public void OnConnectionAdded(Connection a)
+        public void OnConnectionAdded(Connection pConnection)
         {
             // Without a handler the call returns quietly, so a notification that arrives with
             // nobody subscribed raises no NullReferenceException back into the calling server.
@@ -41,7 +41,7 @@ namespace dmssrvLib
                 // Every handler combined into this delegate runs in subscription order on the
                 // thread that delivered the notification. An exception from any handler stops the
                 // rest and propagates out of this method to the caller.
-                m_OnConnectionAddedDelegate(a);
+                m_OnConnectionAddedDelegate(pConnection);
                 // Nothing follows the call, so returning here and falling out of the if end the
                 // method the same way.
                 return;
@@ -53,7 +53,7 @@ namespace dmssrvLib
         /// Flags:         (4096) Dispatchable
         /// Implements:    _IMonitoringAdminEvents
         /// </summary>
-        public void OnConnectionRemoved(Connection a)
+        public void OnConnectionRemoved(Connection pConnection)
         {
             // Same rule as OnConnectionAdded. With no handler the removal notice is ignored rather
             // than failing.
@@ -61,7 +61,7 @@ namespace dmssrvLib
             {
                 // All combined handlers run in order. The first one that throws skips those after
                 // it, and the exception leaves this method.
-                m_OnConnectionRemovedDelegate(a);
+                m_OnConnectionRemovedDelegate(pConnection);
                 // The method ends here whether or not a handler ran.
                 return;
             }
@@ -117,7 +117,7 @@ namespace dmssrvLib
         /// Flags:         (4096) Dispatchable
         /// Implements:    _IConnectionEvents
         /// </summary>
-        public void OnSessionAdded(ISession a)
+        public void OnSessionAdded(ISession pSession)
         {
             // With no subscriber the call returns without effect, so an unobserved session event
             // raises no NullReferenceException back into the server.
@@ -125,7 +125,7 @@ namespace dmssrvLib
             {
                 // Handlers run in subscription order on the delivering thread. An exception thrown
                 // by one skips the remaining handlers and propagates to the caller.
-                m_OnSessionAddedDelegate(a);
+                m_OnSessionAddedDelegate(pSession);
                 // Nothing follows the call, so the method ends the same way with or without a
                 // handler.
                 return;
@@ -137,14 +137,14 @@ namespace dmssrvLib
         /// Flags:         (4096) Dispatchable
         /// Implements:    _IConnectionEvents
         /// </summary>
-        public void OnSessionRemoved(ISession a)
+        public void OnSessionRemoved(ISession pSession)
         {
             // Same rule as OnSessionAdded. With no handler the removal notice is ignored.
             if (m_OnSessionRemovedDelegate != null)
             {
                 // All combined handlers run in order. The first exception stops the rest and
                 // leaves this method.
-                m_OnSessionRemovedDelegate(a);
+                m_OnSessionRemovedDelegate(pSession);
                 // The method ends here whether or not a handler ran.
                 return;
             }

@@ -29,9 +29,7 @@ namespace dmssrvLib {
       // not from the constructor.
       m_ConnectionPointContainer.FindConnectionPoint(
         ref IID_I_IMonitoringAdminEvents_Event, out oIConnectionPoint);
-      m_ConnectionPoint =
-        (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-        oIConnectionPoint;
+      m_ConnectionPoint = oIConnectionPoint;
       m_aEventSinkHelpers = new System.Collections.ArrayList();
     }
 
@@ -40,7 +38,7 @@ namespace dmssrvLib {
     #region Implementation of _I_IMonitoringAdminEvents_Event
 
     public void add_OnConnectionAdded(
-      _IMonitoringAdminEvents_OnConnectionAddedEventHandler A_0) {
+      _IMonitoringAdminEvents_OnConnectionAddedEventHandler handler) {
       #region track event sinks
 
       // Every add and remove locks this instance, so changes to the sink list and the connection
@@ -56,7 +54,7 @@ namespace dmssrvLib {
         // what Unadvise takes, so it is stored on the sink.
         m_ConnectionPoint.Advise(oSink, out dwCookie);
         oSink.m_dwCookie = dwCookie;
-        oSink.m_OnConnectionAddedDelegate = A_0;
+        oSink.m_OnConnectionAddedDelegate = handler;
         m_aEventSinkHelpers.Add(oSink);
       }
 
@@ -64,7 +62,7 @@ namespace dmssrvLib {
     }
 
     public void remove_OnConnectionAdded(
-      _IMonitoringAdminEvents_OnConnectionAddedEventHandler A_0) {
+      _IMonitoringAdminEvents_OnConnectionAddedEventHandler handler) {
       #region track event sinks
 
       lock (this) {
@@ -77,11 +75,11 @@ namespace dmssrvLib {
             _IMonitoringAdminEvents_SinkHelper sinkHelper =
               (_IMonitoringAdminEvents_SinkHelper)
               m_aEventSinkHelpers[index];
-            // Only the first sink whose handler equals A_0 is removed, so a handler added twice
+            // Only the first sink holding this handler is removed, so a handler added twice
             // needs two removes. Sinks advised for the other event are skipped because this field
             // is null on them.
             if (sinkHelper.m_OnConnectionAddedDelegate != null &&
-              sinkHelper.m_OnConnectionAddedDelegate.Equals(A_0)) {
+              sinkHelper.m_OnConnectionAddedDelegate.Equals(handler)) {
               m_aEventSinkHelpers.RemoveAt(index);
               m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
               // The count was read before RemoveAt, so 1 here means the list is now empty. The
@@ -106,7 +104,7 @@ namespace dmssrvLib {
     }
 
     public void add_OnConnectionRemoved(
-      _IMonitoringAdminEvents_OnConnectionRemovedEventHandler A_0) {
+      _IMonitoringAdminEvents_OnConnectionRemovedEventHandler handler) {
       #region track event sinks
 
       lock (this) {
@@ -118,7 +116,7 @@ namespace dmssrvLib {
         int dwCookie = 0;
         m_ConnectionPoint.Advise(oSink, out dwCookie);
         oSink.m_dwCookie = dwCookie;
-        oSink.m_OnConnectionRemovedDelegate = A_0;
+        oSink.m_OnConnectionRemovedDelegate = handler;
         m_aEventSinkHelpers.Add(oSink);
       }
 
@@ -126,7 +124,7 @@ namespace dmssrvLib {
     }
 
     public void remove_OnConnectionRemoved(
-      _IMonitoringAdminEvents_OnConnectionRemovedEventHandler A_0) {
+      _IMonitoringAdminEvents_OnConnectionRemovedEventHandler handler) {
       #region track event sinks
 
       lock (this) {
@@ -138,7 +136,7 @@ namespace dmssrvLib {
               (_IMonitoringAdminEvents_SinkHelper)
               m_aEventSinkHelpers[index];
             if (sinkHelper.m_OnConnectionRemovedDelegate != null &&
-              sinkHelper.m_OnConnectionRemovedDelegate.Equals(A_0)) {
+              sinkHelper.m_OnConnectionRemovedDelegate.Equals(handler)) {
               m_aEventSinkHelpers.RemoveAt(index);
               m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
               if (numEventSinkHelpers == 1) {
@@ -207,9 +205,7 @@ namespace dmssrvLib {
       // Looked up lazily on the first add. The constructor only casts the container.
       m_ConnectionPointContainer.FindConnectionPoint(
         ref IID_I_IConnectionEvents_Event, out oIConnectionPoint);
-      m_ConnectionPoint =
-        (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-        oIConnectionPoint;
+      m_ConnectionPoint = oIConnectionPoint;
       m_aEventSinkHelpers = new System.Collections.ArrayList();
     }
 
@@ -218,7 +214,7 @@ namespace dmssrvLib {
     #region Implementation of _I_IConnectionEvents_Event
 
     public void add_OnSessionAdded(
-      _IConnectionEvents_OnSessionAddedEventHandler A_0) {
+      _IConnectionEvents_OnSessionAddedEventHandler handler) {
       #region track event sinks
 
       lock (this) {
@@ -231,7 +227,7 @@ namespace dmssrvLib {
         // One sink and cookie per add, kept so the matching remove can Unadvise exactly that sink.
         m_ConnectionPoint.Advise(oSink, out dwCookie);
         oSink.m_dwCookie = dwCookie;
-        oSink.m_OnSessionAddedDelegate = A_0;
+        oSink.m_OnSessionAddedDelegate = handler;
         m_aEventSinkHelpers.Add(oSink);
       }
 
@@ -239,7 +235,7 @@ namespace dmssrvLib {
     }
 
     public void remove_OnSessionAdded(
-      _IConnectionEvents_OnSessionAddedEventHandler A_0) {
+      _IConnectionEvents_OnSessionAddedEventHandler handler) {
       #region track event sinks
 
       lock (this) {
@@ -252,7 +248,7 @@ namespace dmssrvLib {
             _IConnectionEvents_SinkHelper sinkHelper =
               (_IConnectionEvents_SinkHelper)m_aEventSinkHelpers[index];
             if (sinkHelper.m_OnSessionAddedDelegate != null &&
-              sinkHelper.m_OnSessionAddedDelegate.Equals(A_0)) {
+              sinkHelper.m_OnSessionAddedDelegate.Equals(handler)) {
               m_aEventSinkHelpers.RemoveAt(index);
               m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
               // As in the monitoring provider, a count of 1 before removal means the last sink is
@@ -274,7 +270,7 @@ namespace dmssrvLib {
     }
 
     public void add_OnSessionRemoved(
-      _IConnectionEvents_OnSessionRemovedEventHandler A_0) {
+      _IConnectionEvents_OnSessionRemovedEventHandler handler) {
       #region track event sinks
 
       lock (this) {
@@ -286,7 +282,7 @@ namespace dmssrvLib {
         int dwCookie = 0;
         m_ConnectionPoint.Advise(oSink, out dwCookie);
         oSink.m_dwCookie = dwCookie;
-        oSink.m_OnSessionRemovedDelegate = A_0;
+        oSink.m_OnSessionRemovedDelegate = handler;
         m_aEventSinkHelpers.Add(oSink);
       }
 
@@ -294,7 +290,7 @@ namespace dmssrvLib {
     }
 
     public void remove_OnSessionRemoved(
-      _IConnectionEvents_OnSessionRemovedEventHandler A_0) {
+      _IConnectionEvents_OnSessionRemovedEventHandler handler) {
       #region track event sinks
 
       lock (this) {
@@ -305,7 +301,7 @@ namespace dmssrvLib {
             _IConnectionEvents_SinkHelper sinkHelper =
               (_IConnectionEvents_SinkHelper)m_aEventSinkHelpers[index];
             if (sinkHelper.m_OnSessionRemovedDelegate != null &&
-              sinkHelper.m_OnSessionRemovedDelegate.Equals(A_0)) {
+              sinkHelper.m_OnSessionRemovedDelegate.Equals(handler)) {
               m_aEventSinkHelpers.RemoveAt(index);
               m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
               if (numEventSinkHelpers == 1) {

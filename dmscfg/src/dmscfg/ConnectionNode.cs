@@ -70,7 +70,7 @@ namespace dmscfg
 
             };
 
-            dropAllSessionsAction.Triggered += delegate(object s, ActionEventArgs w)
+            dropAllSessionsAction.Triggered += delegate(object s, ActionEventArgs e)
             {
                 // The connection node itself stays in the tree.
                 connection.DropAllSessions();

@@ -61,12 +61,11 @@ namespace dmscfg
 
 		private void Refresh()
 		{
-			ResultNodeCollection resultNodes = base.ResultNodes;
-			resultNodes.Clear();
+			base.ResultNodes.Clear();
 			Connection connection = (this.ScopeNode as ConnectionNode).Connection;
 			// Every result node's Tag holds its ISession, which the rest of this class relies on.
-			foreach (ISession current in connection.Sessions) {
-				AddSession(current);
+			foreach (ISession session in connection.Sessions) {
+				AddSession(session);
 			}
 		}
 
@@ -109,13 +108,13 @@ namespace dmscfg
 		private void RemoveSession(ISession session)
 		{
 			System.UInt64 id = session.Id;
-			int num = 0;
-			while (num < base.ResultNodes.Count) {
-				if ((base.ResultNodes[num].Tag as ISession).Id == id) {
-					base.ResultNodes.RemoveAt(num);
+			int index = 0;
+			while (index < base.ResultNodes.Count) {
+				if ((base.ResultNodes[index].Tag as ISession).Id == id) {
+					base.ResultNodes.RemoveAt(index);
 					return;
 				}
-				num++;
+				index++;
 			}
 		}
 
@@ -139,16 +138,16 @@ namespace dmscfg
 		/// <summary>
 		/// An empty collection gives an empty string. Two devices "A" and "B" give "A, B".
 		/// </summary>
-		private string GetDevicesName(IDeviceCollection coll)
+		private string GetDevicesName(IDeviceCollection devices)
 		{
 			string text = string.Empty;
-			foreach (IDevice current in coll) {
+			foreach (IDevice device in devices) {
 				// The separator depends on the text built so far, so leading devices with empty
 				// names add no comma.
 				if (!string.IsNullOrEmpty(text)) {
 					text += ", ";
 				}
-				text += current.Name;
+				text += device.Name;
 			}
 			return text;
 		}
@@ -178,29 +177,29 @@ namespace dmscfg
 
 		protected override void OnSelectionAction(Microsoft.ManagementConsole.Action action, AsyncStatus status)
 		{
-			Action<ISession> action2;
-			string text;
+			Action<ISession> sessionAction;
+			string tag;
 			// A null or unrecognised tag does nothing.
-			if ((text = (string)action.Tag) == null) {
+			if ((tag = (string)action.Tag) == null) {
 				return;
-			} else if (text == "DropSessions") {
-				action2 = delegate (ISession s) {
+			} else if (tag == "DropSessions") {
+				sessionAction = delegate (ISession s) {
 					s.Drop();
 				};
-			} else if (text == "PauseSessions") {
-				action2 = delegate (ISession s) {
+			} else if (tag == "PauseSessions") {
+				sessionAction = delegate (ISession s) {
 					s.Pause();
 				};
-			} else if (text != "ResumeSessions") {
+			} else if (tag != "ResumeSessions") {
 				return;
 			} else {
-				action2 = delegate (ISession s) {
+				sessionAction = delegate (ISession s) {
 					s.Resume();
 				};
 			}
 			foreach (ResultNode node in base.SelectedNodes) {
 				ISession session = node.Tag as ISession;
-				action2(session);
+				sessionAction(session);
 				// Each node is redrawn right after its own action, so the shown status follows the
 				// call.
 				this.Refresh(node);
