@@ -8,7 +8,7 @@ using Xunit;
 namespace dms.Tests
 {
     /// <summary>
-    /// Job 14: the rules of dmssrvLib's event providers, through a connection point held by the test
+    /// The rules of dmssrvLib's event providers, through a connection point held by the test
     /// in place of the COM server's.
     /// </summary>
     public class EventProviderTests

@@ -17,7 +17,7 @@ using Xunit;
 namespace dms.Tests
 {
     /// <summary>
-    /// Jobs 1 to 13: the snap-in as the stand-in host starts it, against the stand-in server (one a
+    /// The snap-in as the stand-in host starts it, against the stand-in server (one a
     /// process, on its default port) and real TCP clients.
     /// </summary>
     public class SnapInTests
