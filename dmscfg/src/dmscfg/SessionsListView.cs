@@ -107,7 +107,7 @@ namespace dmscfg
 		/// </summary>
 		private void RemoveSession(ISession session)
 		{
-			System.UInt64 id = session.Id;
+			ulong id = session.Id;
 			int index = 0;
 			while (index < base.ResultNodes.Count) {
 				if ((base.ResultNodes[index].Tag as ISession).Id == id) {
